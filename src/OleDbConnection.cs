@@ -1,0 +1,93 @@
+using System;
+using System.Data.OleDb;
+using System.EnterpriseServices;
+
+namespace JalmeLia
+{
+	/// <summary>
+	/// Summary description for OledbConnection.
+	/// </summary>
+	public class OleDbConnection : Connection 
+	{
+		#region Instance variables
+		private System.Data.OleDb.OleDbConnection _oledbConn = null;
+		#endregion
+		#region Constructors
+		private OleDbConnection()
+		{
+		}
+		public OleDbConnection(string connectionString)
+			: base(connectionString)
+		{
+		}
+		#endregion
+
+		#region Connection functions
+		public override Object getConnection()
+		{
+			return _oledbConn;
+		}
+		/// <summary>
+		/// When the connection is already open, the existing connection is returned and the passed
+		/// string is ignored.
+		/// </summary>
+		public override Object OpenConnection(string connectionString)
+		{
+
+			if(IsOpen() && (_oledbConn != null))
+				return _oledbConn;
+
+			// A new provider connection is created every time, so closing and reopening never
+			// reuses the old object.
+			_oledbConn = new System.Data.OleDb.OleDbConnection(connectionString);
+			_oledbConn.Open();
+			setOpen(true);
+			return _oledbConn;
+		}
+
+		public override void CloseConnection()
+		{
+			// Throws when the connection was never opened, because _oledbConn is then null.
+			_oledbConn.Close();
+			_oledbConn = null;
+			setOpen(false);
+		}
+
+		public override void SetAbort()
+		{
+			// Votes on the COM+ context's transaction and deactivates the object; the OleDb
+			// connection itself is not touched.
+			ContextUtil.SetAbort();
+		}
+
+		public override void SetComplete()
+		{
+			ContextUtil.SetComplete();
+		}
+
+		public override Command CreateCommand(string commandString, bool isStoredProc)
+		{
+			// The command text is not applied here, so PrepareNew has to set it. The connection
+			// must already be open, otherwise the command is bound to null.
+			Command oleDbCmd = 
+				new OleDbCommand((System.Data.OleDb.OleDbConnection)getConnection());
+
+			return oleDbCmd;
+		}
+		#endregion
+		#region Abstract methods implemented - db transaction
+		/// <summary>
+		/// Sets Abort/Complete in thr DB connection based on eStatus value specified
+		/// </summary>
+		/// <param name="eStatus"></param>
+		public override void SetStatus(EStatus eStatus)
+		{
+			// Any status other than eAbort is treated as complete.
+			if(eStatus == EStatus.eAbort)
+				SetAbort();
+			else
+			SetComplete();
+		}
+		#endregion
+	}
+}
