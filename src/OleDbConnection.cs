@@ -82,8 +82,8 @@ namespace JalmeLia
 		/// <param name="eStatus"></param>
 		public override void SetStatus(EStatus eStatus)
 		{
-			// Any status other than eAbort is treated as complete.
-			if(eStatus == EStatus.eAbort)
+			// Any status other than eFail is treated as complete.
+			if(eStatus == EStatus.eFail)
 				SetAbort();
 			else
 			SetComplete();
