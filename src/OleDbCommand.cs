@@ -191,12 +191,13 @@ namespace JalmeLia
 			oleDbAdapter.Fill(dataSet, dataTableName);
 		}
 		/// <summary>
-		/// Update uses an adapter built around the current command. Row changes are written back
-		/// only through the commands the adapter has.
+		/// Update uses an adapter built around the current command; its command builder writes the
+		/// row changes back.
 		/// </summary>
 		public override void ProcessDataSet(DataSet dataSet)
 		{
 			OleDbDataAdapter oleDbAdapter = new OleDbDataAdapter(_oleDbCommand);
+			new OleDbCommandBuilder(oleDbAdapter);
 			oleDbAdapter.Update(dataSet);
 		}
 		#endregion

@@ -194,8 +194,7 @@ namespace JalmeLia
 		public override void ProcessDataSet(System.Data.DataSet dataSet)
 		{
 			System.Data.OracleClient.OracleDataAdapter aAdapter = new System.Data.OracleClient.OracleDataAdapter(this._oraCommand);
-			// Update needs insert, update and delete commands on the adapter; only the select
-			// command is set here.
+			new System.Data.OracleClient.OracleCommandBuilder(aAdapter);
 			aAdapter.Update(dataSet);
 		}	
 		

@@ -195,8 +195,7 @@ namespace JalmeLia
 		public override void ProcessDataSet(System.Data.DataSet dataSet)
 		{
 			System.Data.SqlClient.SqlDataAdapter aAdapter = new System.Data.SqlClient.SqlDataAdapter(this._oleDBCommand);
-			// Update needs insert, update and delete commands on the adapter; only the select
-			// command is set.
+			new System.Data.SqlClient.SqlCommandBuilder(aAdapter);
 			aAdapter.Update(dataSet);
 		}	
 		
