@@ -137,9 +137,9 @@ namespace SqlServer
 		{
 			MemoryStream aMessage = new MemoryStream();
 			byte[] aHeader = new byte[8];
+			bType = 0;
 			do
 			{
-				bType = 0;
 				if (!this.ReadFull(aHeader))
 				{
 					return null;

@@ -59,7 +59,7 @@ namespace JalmeLia.Tests
 
 			this._command.Prepare("SELECT @@IDENTITY", false);
 			Assert.Equal(1L, this._command.ExecuteScalar());
-			this._command.Prepare("SELECT Title FROM Typed WHERE Code = @Code AND Note IS NULL AND Born = @Born AND Paid = @Paid", false);
+			this._command.Prepare("SELECT Title FROM Typed WHERE Name = 'Ann' AND Age = 42 AND Total = 5000000000 AND Price = 12.34 AND Rate = 0.5 AND Active = 1 AND Code = @Code AND Note IS NULL AND Born = @Born AND Paid = @Paid", false);
 			this._command.AddParameter("@Code", EDataType.eGuid, gCode, EParamDirection.eInput);
 			this._command.AddParameter("@Born", EDataType.eDateTime, new DateTime(1980, 5, 17, 10, 30, 0), EParamDirection.eInput);
 			this._command.AddParameter("@Paid", EDataType.eCurrency, 99.95m, EParamDirection.eInput);
