@@ -12,35 +12,24 @@ namespace JalmeLia.Tests
 		}
 
 		[Fact]
-		public void RemoveRecordsOnlyStoredItems()
+		public void RemoveAndRemoveAtRecordOnlyStoredItems()
 		{
 			Collection aCollection = new Collection();
 			TestEntity aStored = Stored();
 			TestEntity aNew = new TestEntity();
+			TestEntity aStoredToo = Stored();
 			aCollection.Add(aStored);
 			aCollection.Add(aNew);
+			aCollection.Add(aStoredToo);
+			aCollection.Add(new TestEntity());
 
 			aCollection.Remove(aNew);
 			aCollection.Remove(aStored);
-
-			Assert.Empty(aCollection);
-			Assert.Equal(new object[] {aStored}, aCollection.DeletedItems.ToArray());
-		}
-
-		[Fact]
-		public void RemoveAtRecordsOnlyStoredItems()
-		{
-			Collection aCollection = new Collection();
-			TestEntity aNew = new TestEntity();
-			TestEntity aStored = Stored();
-			aCollection.Add(aNew);
-			aCollection.Add(aStored);
-
 			aCollection.RemoveAt(1);
 			aCollection.RemoveAt(0);
 
 			Assert.Empty(aCollection);
-			Assert.Equal(new object[] {aStored}, aCollection.DeletedItems.ToArray());
+			Assert.Equal(new object[] {aStored, aStoredToo}, aCollection.DeletedItems.ToArray());
 		}
 
 		[Fact]
