@@ -293,9 +293,9 @@ namespace JalmeLia
 		/// </summary>
 		protected string GetResString(string resKey)
 		{
-			// The assembly's full name is used as the resource base name.
+			// The assembly's simple name is used as the resource base name.
 			ResourceManager rm = 
-				new ResourceManager(Assembly.GetExecutingAssembly().FullName, 
+				new ResourceManager(Assembly.GetExecutingAssembly().GetName().Name, 
 				Assembly.GetExecutingAssembly());
 		
 			string s = rm.GetString(resKey);

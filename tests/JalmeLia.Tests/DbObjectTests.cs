@@ -22,7 +22,7 @@ namespace JalmeLia.Tests
 		public void ResourceNamedAfterTheAssemblyIsShipped()
 		{
 			System.Reflection.Assembly aAssembly = typeof(DbObject).Assembly;
-			ResourceManager rm = new ResourceManager(aAssembly.FullName, aAssembly);
+			ResourceManager rm = new ResourceManager(aAssembly.GetName().Name, aAssembly);
 			Assert.Null(rm.GetString("AnyKey"));
 		}
 	}
