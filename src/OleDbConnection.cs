@@ -67,10 +67,10 @@ namespace JalmeLia
 
 		public override Command CreateCommand(string commandString, bool isStoredProc)
 		{
-			// The command text is not applied here, so PrepareNew has to set it. The connection
-			// must already be open, otherwise the command is bound to null.
+			// The connection must already be open, otherwise the command is bound to null.
 			Command oleDbCmd = 
 				new OleDbCommand((System.Data.OleDb.OleDbConnection)getConnection());
+			oleDbCmd.PrepareNew(commandString, isStoredProc);
 
 			return oleDbCmd;
 		}

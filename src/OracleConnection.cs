@@ -71,12 +71,13 @@ namespace JalmeLia
 		}
 
 		/// <summary>
-		/// The command is bound to the current connection, so OpenConnection must come first.
-		/// commandString and isStoredProc are not used; call Prepare afterwards.
+		/// The command is bound to the current connection, so OpenConnection must come first. It is
+		/// prepared with the given statement.
 		/// </summary>
 		public override Command CreateCommand(string commandString, bool isStoredProc)
 		{
 			Command cAction = new OracleCommand((System.Data.OracleClient.OracleConnection)getConnection());
+			cAction.PrepareNew(commandString, isStoredProc);
 			return cAction;	
 		}
 

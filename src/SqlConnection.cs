@@ -70,12 +70,13 @@ namespace JalmeLia
 		}
 
 		/// <summary>
-		/// Binds to the current connection, so OpenConnection must come first. The arguments are
-		/// unused; call Prepare next.
+		/// Binds to the current connection, so OpenConnection must come first. The command is
+		/// prepared with the given statement.
 		/// </summary>
 		public override Command CreateCommand(string commandString, bool isStoredProc)
 		{
 			Command cAction = new SqlCommand((System.Data.SqlClient.SqlConnection)getConnection());
+			cAction.PrepareNew(commandString, isStoredProc);
 			return cAction;	
 		}
 

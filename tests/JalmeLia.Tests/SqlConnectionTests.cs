@@ -137,6 +137,13 @@ namespace JalmeLia.Tests
 		}
 
 		[Fact]
+		public void CreatedCommandRunsItsStatement()
+		{
+			this._command = this._connection.CreateCommand("SELECT 6 * 7", false);
+			Assert.Equal(42L, this._command.ExecuteScalar());
+		}
+
+		[Fact]
 		public void MistakeInStatementGivesSqlException()
 		{
 			Exception aException = Assert.Throws<System.Data.SqlClient.SqlException>(() => Execute("SELEC 1"));
