@@ -313,11 +313,10 @@ namespace JalmeLia
 				case EDataType.eNChar:
 					oType = System.Data.OracleClient.OracleType.NChar;
 					break;
-				// Both binary kinds map to BFile here, while the SQL Server mapping uses VarBinary
-				// and Binary.
+				// Both binary kinds map to Raw, which binds a byte array.
 				case EDataType.eVarBinary:
 				case EDataType.eBinary:
-					oType = System.Data.OracleClient.OracleType.BFile;
+					oType = System.Data.OracleClient.OracleType.Raw;
 					break;
 				case EDataType.eBigInt:
 					oType = System.Data.OracleClient.OracleType.Number;
