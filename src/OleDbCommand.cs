@@ -136,8 +136,8 @@ namespace JalmeLia
 
 		public override void ExecuteReader()
 		{
-			// Only one reader is kept. A new call replaces the reference without closing the
-			// earlier reader.
+			// Only one reader is kept. A new call closes the earlier reader first.
+			ReleaseReader();
 			_oleDbDataReader = _oleDbCommand.ExecuteReader();
 		}
 
@@ -156,6 +156,7 @@ namespace JalmeLia
 			if(_oleDbCommand != null)
 			{
 				_oleDbCommand.Dispose();
+				_oleDbCommand = null;
 			}
 			return;
 		}

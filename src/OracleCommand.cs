@@ -142,6 +142,7 @@ namespace JalmeLia
 		{
 			// The reader is kept on the instance, so Read, getValue, IsNull and the byte methods
 			// only work after this call and before ReleaseReader.
+			this.ReleaseReader();
 			this._oraReader = this._oraCommand.ExecuteReader();
 		}
 
@@ -161,6 +162,7 @@ namespace JalmeLia
 			if (this._oraCommand != null)
 			{
 				this._oraCommand.Dispose();
+				this._oraCommand = null;
 			}
 		}
 

@@ -143,6 +143,7 @@ namespace JalmeLia
 		{
 			// The reader is stored on the instance; the read methods work only between this call
 			// and ReleaseReader.
+			this.ReleaseReader();
 			this._oleDBReader = this._oleDBCommand.ExecuteReader();
 		}
 
@@ -161,6 +162,7 @@ namespace JalmeLia
 			if (this._oleDBCommand != null)
 			{
 				this._oleDBCommand.Dispose();
+				this._oleDBCommand = null;
 			}
 		}
 
