@@ -45,10 +45,9 @@ namespace Example
 			string sConnection = ConfigurationManager.AppSettings["ConnectionString"];
 			Connection aConnection = new SqlConnection(sConnection);
 			aConnection.OpenConnection(sConnection);
-			Command aCommand = aConnection.CreateCommand("", false);
 
 			#region Store, remove, read back
-			aCommand.PrepareNew("CREATE TABLE Customer (Id INTEGER PRIMARY KEY, Name VARCHAR(20) NOT NULL, Age INT, Status CHAR(1) NOT NULL)", false);
+			Command aCommand = aConnection.CreateCommand("CREATE TABLE Customer (Id INTEGER PRIMARY KEY, Name VARCHAR(20) NOT NULL, Age INT, Status CHAR(1) NOT NULL)", false);
 			aCommand.ExecuteNonQuery();
 			foreach (Customer aCustomer in aCustomers.AddedItems)
 			{
