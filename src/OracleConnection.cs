@@ -76,9 +76,9 @@ namespace JalmeLia
 		/// </summary>
 		public override Command CreateCommand(string commandString, bool isStoredProc)
 		{
-			Command cAction = new OracleCommand((System.Data.OracleClient.OracleConnection)getConnection());
-			cAction.PrepareNew(commandString, isStoredProc);
-			return cAction;	
+			Command oraCmd = new OracleCommand((System.Data.OracleClient.OracleConnection)getConnection());
+			oraCmd.PrepareNew(commandString, isStoredProc);
+			return oraCmd;	
 		}
 
 		/// <summary>

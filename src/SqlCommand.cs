@@ -12,11 +12,11 @@ namespace JalmeLia
 
 		#region Instance Variables
 		
-		private System.Data.SqlClient.SqlConnection _oleDBConnection = null;
+		private System.Data.SqlClient.SqlConnection _sqlConnection = null;
 		
-		private System.Data.SqlClient.SqlCommand _oleDBCommand = null;
+		private System.Data.SqlClient.SqlCommand _sqlCommand = null;
 		
-		private System.Data.SqlClient.SqlDataReader _oleDBReader = null;
+		private System.Data.SqlClient.SqlDataReader _sqlReader = null;
 
 		#endregion
 		
@@ -25,7 +25,7 @@ namespace JalmeLia
 		public SqlCommand(System.Data.SqlClient.SqlConnection connection):base()
 		{
 			
-			this._oleDBConnection = connection;
+			this._sqlConnection = connection;
 		}
 
 		#endregion
@@ -38,17 +38,17 @@ namespace JalmeLia
 		/// </summary>
 		public override void AddParameter(string name, EDataType eType, JalmeLia.EParamDirection direction)
 		{
-			System.Data.SqlClient.SqlParameter aParam = new System.Data.SqlClient.SqlParameter(name, getSQLDictType(eType));
+			System.Data.SqlClient.SqlParameter aParam = new System.Data.SqlClient.SqlParameter(name, getSqlDbType(eType));
 			aParam.Direction = getParamDirection(direction);
-			this._oleDBCommand.Parameters.Add(aParam);
+			this._sqlCommand.Parameters.Add(aParam);
 		}
 
 		public override void AddParameter(string name, EDataType eType, EParamDirection direction, int size)
 		{
-			System.Data.SqlClient.SqlParameter aParam = new System.Data.SqlClient.SqlParameter(name, getSQLDictType(eType));
+			System.Data.SqlClient.SqlParameter aParam = new System.Data.SqlClient.SqlParameter(name, getSqlDbType(eType));
 			aParam.Direction = getParamDirection(direction);
 			aParam.Size = size;
-			this._oleDBCommand.Parameters.Add(aParam);
+			this._sqlCommand.Parameters.Add(aParam);
 		}
 
 		/// <summary>
@@ -56,7 +56,7 @@ namespace JalmeLia
 		/// </summary>
 		public override void AddParameter(string name, EDataType eType, object paramValue, EParamDirection direction, bool bNull)
 		{
-			System.Data.SqlClient.SqlParameter aParam = new System.Data.SqlClient.SqlParameter(name, getSQLDictType(eType));
+			System.Data.SqlClient.SqlParameter aParam = new System.Data.SqlClient.SqlParameter(name, getSqlDbType(eType));
 			aParam.Direction = getParamDirection(direction);
 			if (bNull)
 			{
@@ -66,12 +66,12 @@ namespace JalmeLia
 			{
 				aParam.Value = paramValue;
 			}
-			this._oleDBCommand.Parameters.Add(aParam);
+			this._sqlCommand.Parameters.Add(aParam);
 		}
 
 		public override void AddParameter(string name, EDataType eType, object paramValue, EParamDirection direction, int size, bool bNull)
 		{
-			System.Data.SqlClient.SqlParameter aParam = new System.Data.SqlClient.SqlParameter(name, getSQLDictType(eType), size);
+			System.Data.SqlClient.SqlParameter aParam = new System.Data.SqlClient.SqlParameter(name, getSqlDbType(eType), size);
 			aParam.Direction = getParamDirection(direction);
 			if (bNull)
 			{
@@ -81,33 +81,33 @@ namespace JalmeLia
 			{
 				aParam.Value = paramValue;
 			}
-			this._oleDBCommand.Parameters.Add(aParam);
+			this._sqlCommand.Parameters.Add(aParam);
 		}
 
 		public override void AddParameter(string name, EDataType eType, object paramValue, EParamDirection direction)
 		{
-			System.Data.SqlClient.SqlParameter aParam = new System.Data.SqlClient.SqlParameter(name, getSQLDictType(eType));
+			System.Data.SqlClient.SqlParameter aParam = new System.Data.SqlClient.SqlParameter(name, getSqlDbType(eType));
 			aParam.Direction = getParamDirection(direction);
 			aParam.Value = paramValue;
-			this._oleDBCommand.Parameters.Add(aParam);
+			this._sqlCommand.Parameters.Add(aParam);
 		}
 
 		public override void AddParameter(string name, EDataType eType, object paramValue, EParamDirection direction, int size)
 		{
-			System.Data.SqlClient.SqlParameter aParam = new System.Data.SqlClient.SqlParameter(name, getSQLDictType(eType), size);
+			System.Data.SqlClient.SqlParameter aParam = new System.Data.SqlClient.SqlParameter(name, getSqlDbType(eType), size);
 			aParam.Direction = getParamDirection(direction);
 			aParam.Value = paramValue;
-			this._oleDBCommand.Parameters.Add(aParam);
+			this._sqlCommand.Parameters.Add(aParam);
 		}
 
 		public override void PrepareNew(string commandString, bool isStoredProc)
 		{
 			// A new command replaces the old one without disposing it; it stays Text unless
 			// isStoredProc is set.
-			this._oleDBCommand = new System.Data.SqlClient.SqlCommand(commandString, this._oleDBConnection);
+			this._sqlCommand = new System.Data.SqlClient.SqlCommand(commandString, this._sqlConnection);
 			if (isStoredProc)
 			{
-				this._oleDBCommand.CommandType = System.Data.CommandType.StoredProcedure;
+				this._sqlCommand.CommandType = System.Data.CommandType.StoredProcedure;
 			}
 		}
 
@@ -117,26 +117,26 @@ namespace JalmeLia
 		/// </summary>
 		public override void Prepare(string commandString, bool isStoredProc)
 		{
-			if (this._oleDBCommand == null)
+			if (this._sqlCommand == null)
 			{
 				this.PrepareNew(commandString, isStoredProc);
 				return;
 			}
-			this._oleDBCommand.Parameters.Clear();
-			this._oleDBCommand.CommandText = commandString;
+			this._sqlCommand.Parameters.Clear();
+			this._sqlCommand.CommandText = commandString;
 			if (isStoredProc)
 			{
-				this._oleDBCommand.CommandType = System.Data.CommandType.StoredProcedure;
+				this._sqlCommand.CommandType = System.Data.CommandType.StoredProcedure;
 			}
 			else
 			{
-				this._oleDBCommand.CommandType = System.Data.CommandType.Text;
+				this._sqlCommand.CommandType = System.Data.CommandType.Text;
 			}
 		}
 
 		public override int ExecuteNonQuery()
 		{
-			return this._oleDBCommand.ExecuteNonQuery();
+			return this._sqlCommand.ExecuteNonQuery();
 		}
 
 		public override void ExecuteReader()
@@ -144,12 +144,12 @@ namespace JalmeLia
 			// The reader is stored on the instance; the read methods work only between this call
 			// and ReleaseReader.
 			this.ReleaseReader();
-			this._oleDBReader = this._oleDBCommand.ExecuteReader();
+			this._sqlReader = this._sqlCommand.ExecuteReader();
 		}
 
 		public override object ExecuteScalar()
 		{
-			return this._oleDBCommand.ExecuteScalar();
+			return this._sqlCommand.ExecuteScalar();
 		}
 		
 		/// <summary>
@@ -159,10 +159,10 @@ namespace JalmeLia
 		{
 			this.ReleaseReader();
 
-			if (this._oleDBCommand != null)
+			if (this._sqlCommand != null)
 			{
-				this._oleDBCommand.Dispose();
-				this._oleDBCommand = null;
+				this._sqlCommand.Dispose();
+				this._sqlCommand = null;
 			}
 		}
 
@@ -171,9 +171,9 @@ namespace JalmeLia
 		/// </summary>
 		public override void ReleaseReader()
 		{
-			if (this._oleDBReader != null)
+			if (this._sqlReader != null)
 			{
-				this._oleDBReader.Close();
+				this._sqlReader.Close();
 			}
 		}
 
@@ -183,32 +183,32 @@ namespace JalmeLia
 		{
 			System.Data.DataSet aSet = new System.Data.DataSet();
 			// The adapter uses the prepared command and its parameters as the select command.
-			System.Data.SqlClient.SqlDataAdapter aAdapter = new System.Data.SqlClient.SqlDataAdapter(this._oleDBCommand);
+			System.Data.SqlClient.SqlDataAdapter aAdapter = new System.Data.SqlClient.SqlDataAdapter(this._sqlCommand);
 			aAdapter.Fill(aSet);
 			return aSet;
 		}
 
 		public override void PopulateDataSet(string dataTableName, ref System.Data.DataSet dataSet)
 		{
-			System.Data.SqlClient.SqlDataAdapter aAdapter = new System.Data.SqlClient.SqlDataAdapter(this._oleDBCommand);
+			System.Data.SqlClient.SqlDataAdapter aAdapter = new System.Data.SqlClient.SqlDataAdapter(this._sqlCommand);
 			aAdapter.Fill(dataSet, dataTableName);
 		}
 
 		public override void ProcessDataSet(System.Data.DataSet dataSet)
 		{
-			System.Data.SqlClient.SqlDataAdapter aAdapter = new System.Data.SqlClient.SqlDataAdapter(this._oleDBCommand);
+			System.Data.SqlClient.SqlDataAdapter aAdapter = new System.Data.SqlClient.SqlDataAdapter(this._sqlCommand);
 			new System.Data.SqlClient.SqlCommandBuilder(aAdapter);
 			aAdapter.Update(dataSet);
 		}	
 		
 		public override bool Read()
 		{
-			return this._oleDBReader.Read();
+			return this._sqlReader.Read();
 		}
 
 		public override bool IsNull(string columnName)
 		{
-			if (this._oleDBReader[columnName]==DBNull.Value)
+			if (this._sqlReader[columnName]==DBNull.Value)
 			{
 				return true;
 			}
@@ -228,25 +228,25 @@ namespace JalmeLia
 							
 		public override object getValue(string columnName)
 		{
-			return this._oleDBReader[columnName];
+			return this._sqlReader[columnName];
 		}
 
 		public override object getValue(int colIndex)
 		{
-			return this._oleDBReader.GetValue(colIndex);
+			return this._sqlReader.GetValue(colIndex);
 		}
 
 		public override object getParameterValue(string parameterName)
 		{
 			// Output and return values can be read only after execution; an unknown name throws.
-			return this._oleDBCommand.Parameters[parameterName].Value;
+			return this._sqlCommand.Parameters[parameterName].Value;
 		}
 
 		public override long getByteSize(string columnName)
 		{
-			int columnIndex = this._oleDBReader.GetOrdinal(columnName);
+			int columnIndex = this._sqlReader.GetOrdinal(columnName);
 			// A null buffer makes GetBytes return the field length without copying.
-			return this._oleDBReader.GetBytes(columnIndex,0, null, 0, 0);	
+			return this._sqlReader.GetBytes(columnIndex,0, null, 0, 0);	
 		}
 
 		/// <summary>
@@ -255,14 +255,14 @@ namespace JalmeLia
 		/// </summary>
 		public override byte[] getBytes(string columnName)
 		{
-			int columnIndex = this._oleDBReader.GetOrdinal(columnName);
+			int columnIndex = this._sqlReader.GetOrdinal(columnName);
 			long size = this.getByteSize(columnName);
 
 			byte[] tempBuffer = new byte[size];
 
 			if (size>0)
 			{
-				this._oleDBReader.GetBytes(columnIndex,0, tempBuffer, 0, tempBuffer.GetLength(0));	
+				this._sqlReader.GetBytes(columnIndex,0, tempBuffer, 0, tempBuffer.GetLength(0));	
 			}
 		
 			return tempBuffer;	
@@ -273,18 +273,18 @@ namespace JalmeLia
 		/// </summary>
 		public override void ReadBytes(string columnName, long dataIndex, byte[] buffer, int buffIndex, int length)
 		{
-			int columnIndex = this._oleDBReader.GetOrdinal(columnName);
-			this._oleDBReader.GetBytes(columnIndex,dataIndex, buffer, buffIndex, length);	
+			int columnIndex = this._sqlReader.GetOrdinal(columnName);
+			this._sqlReader.GetBytes(columnIndex,dataIndex, buffer, buffIndex, length);	
 		}
 
 		public override int getFieldCount()
 		{
-			return this._oleDBReader.FieldCount;
+			return this._sqlReader.FieldCount;
 		}
 
 		public override string getFieldName(int index)
 		{
-			return this._oleDBReader.GetName(index);
+			return this._sqlReader.GetName(index);
 		}
 							
 		#endregion
@@ -293,77 +293,77 @@ namespace JalmeLia
 		/// eDouble maps to Float, eSingle to Real, and eNumeric and eDecimal to Decimal. eCursor
 		/// and unlisted values fall back to Variant.
 		/// </summary>
-		private System.Data.SqlDbType getSQLDictType(EDataType eType)
+		private System.Data.SqlDbType getSqlDbType(EDataType eType)
 		{
-			System.Data.SqlDbType cvType ;
+			System.Data.SqlDbType sqlType ;
 
 			switch (eType)
 			{
 				case EDataType.eVarchar:
-					cvType = System.Data.SqlDbType.VarChar;
+					sqlType = System.Data.SqlDbType.VarChar;
 					break;
 				case EDataType.eChar:
-					cvType = System.Data.SqlDbType.Char;
+					sqlType = System.Data.SqlDbType.Char;
 					break;
 				case EDataType.eNVarchar:
-					cvType = System.Data.SqlDbType.NVarChar;
+					sqlType = System.Data.SqlDbType.NVarChar;
 					break;
 				case EDataType.eNChar:
-					cvType = System.Data.SqlDbType.NChar;
+					sqlType = System.Data.SqlDbType.NChar;
 					break;
 				case EDataType.eVarBinary:
-					cvType = System.Data.SqlDbType.VarBinary;
+					sqlType = System.Data.SqlDbType.VarBinary;
 					break;
 				case EDataType.eBinary:
-					cvType = System.Data.SqlDbType.Binary;
+					sqlType = System.Data.SqlDbType.Binary;
 					break;
 				case EDataType.eBigInt:
-					cvType = System.Data.SqlDbType.BigInt;
+					sqlType = System.Data.SqlDbType.BigInt;
 					break;
 				case EDataType.eInt:
-					cvType = System.Data.SqlDbType.Int;
+					sqlType = System.Data.SqlDbType.Int;
 					break;
 				case EDataType.eSmallInt:
-					cvType = System.Data.SqlDbType.SmallInt;
+					sqlType = System.Data.SqlDbType.SmallInt;
 					break;
 				case EDataType.eTinyInt:
-					cvType = System.Data.SqlDbType.TinyInt;
+					sqlType = System.Data.SqlDbType.TinyInt;
 					break;
 				case EDataType.eDouble:
-					cvType = System.Data.SqlDbType.Float;
+					sqlType = System.Data.SqlDbType.Float;
 					break;
 				case EDataType.eNumeric:
-					cvType = System.Data.SqlDbType.Decimal;
+					sqlType = System.Data.SqlDbType.Decimal;
 					break;
 				case EDataType.eSingle:
-					cvType = System.Data.SqlDbType.Real;
+					sqlType = System.Data.SqlDbType.Real;
 					break;
 				case EDataType.eDecimal:
-					cvType = System.Data.SqlDbType.Decimal;
+					sqlType = System.Data.SqlDbType.Decimal;
 					break;
 				case EDataType.eBoolean:
-					cvType = System.Data.SqlDbType.Bit;
+					sqlType = System.Data.SqlDbType.Bit;
 					break;
 				case EDataType.eCurrency:
-					cvType = System.Data.SqlDbType.Money;
+					sqlType = System.Data.SqlDbType.Money;
 					break;
 				case EDataType.eDate:
 				case EDataType.eDateTime:
 				case EDataType.eTime:
-					cvType = System.Data.SqlDbType.DateTime;
+					sqlType = System.Data.SqlDbType.DateTime;
 					break;
 				case EDataType.eVariant:
-					cvType = System.Data.SqlDbType.Variant;
+					sqlType = System.Data.SqlDbType.Variant;
 					break;
 				case EDataType.eGuid:
-					cvType = System.Data.SqlDbType.UniqueIdentifier;
+					sqlType = System.Data.SqlDbType.UniqueIdentifier;
 					break;
 				default:
-					cvType = System.Data.SqlDbType.Variant;
+					sqlType = System.Data.SqlDbType.Variant;
 					break;
 			}
 
-			return cvType;
+			return sqlType;
 		}
 
 	}

@@ -75,9 +75,9 @@ namespace JalmeLia
 		/// </summary>
 		public override Command CreateCommand(string commandString, bool isStoredProc)
 		{
-			Command cAction = new SqlCommand((System.Data.SqlClient.SqlConnection)getConnection());
-			cAction.PrepareNew(commandString, isStoredProc);
-			return cAction;	
+			Command sqlCmd = new SqlCommand((System.Data.SqlClient.SqlConnection)getConnection());
+			sqlCmd.PrepareNew(commandString, isStoredProc);
+			return sqlCmd;	
 		}
 
 		/// <summary>
