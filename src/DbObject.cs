@@ -303,7 +303,7 @@ namespace JalmeLia
 		}
 
 		/// <summary>
-		/// Sets Abort/Complete in thr DB connection based on eStatus value specified
+		/// Sets Abort/Complete in the DB connection based on eStatus value specified
 		/// </summary>
 		/// <param name="eStatus"></param>
 		protected void SetStatus(EStatus eStatus)

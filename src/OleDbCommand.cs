@@ -1,7 +1,6 @@
 using System;
 using System.Data.OleDb;
 using System.Data;
-using JalmeLia;
 
 namespace JalmeLia
 {
@@ -158,7 +157,6 @@ namespace JalmeLia
 				_oleDbCommand.Dispose();
 				_oleDbCommand = null;
 			}
-			return;
 		}
 
 		public override void ReleaseReader()
@@ -167,7 +165,6 @@ namespace JalmeLia
 			{
 				_oleDbDataReader.Close();
 			}
-			return;
 		}
 		#region DataSet methods
 		/// <summary>
@@ -210,12 +207,12 @@ namespace JalmeLia
 		}
 		public override bool IsNull(string columnName)
 		{
-			return (_oleDbDataReader[columnName] == DBNull.Value)?true:false;
+			return (_oleDbDataReader[columnName] == DBNull.Value);
 		}
 
 		public override bool IsNull(int colIndex)
 		{
-			if((getValue(colIndex) == DBNull.Value))
+			if(getValue(colIndex) == DBNull.Value)
 				return true;
 			else
 				return false;
@@ -252,11 +249,11 @@ namespace JalmeLia
 		public override Byte []getBytes(string columnName)
 		{
 			int colIdx = _oleDbDataReader.GetOrdinal(columnName);
-			Int64 Size = getByteSize(columnName);
+			Int64 size = getByteSize(columnName);
 			// The length is cast to Int32, so one call can read at most int.MaxValue bytes. A
 			// zero-length field gives an empty array.
-			Byte [] buffer = new Byte[(Int32)Size];
-			if(Size > 0)
+			Byte [] buffer = new Byte[(Int32)size];
+			if(size > 0)
 			{
 				// For example, a field of 1,024 bytes fills the 1,024-byte buffer in one call from
 				// offset 0.

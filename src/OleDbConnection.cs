@@ -5,7 +5,7 @@ using System.EnterpriseServices;
 namespace JalmeLia
 {
 	/// <summary>
-	/// Summary description for OledbConnection.
+	/// Summary description for OleDbConnection.
 	/// </summary>
 	public class OleDbConnection : Connection 
 	{
@@ -77,7 +77,7 @@ namespace JalmeLia
 		#endregion
 		#region Abstract methods implemented - db transaction
 		/// <summary>
-		/// Sets Abort/Complete in thr DB connection based on eStatus value specified
+		/// Sets Abort/Complete in the DB connection based on eStatus value specified
 		/// </summary>
 		/// <param name="eStatus"></param>
 		public override void SetStatus(EStatus eStatus)
