@@ -130,8 +130,8 @@ namespace JalmeLia
 		#region Command Methods
 		protected void PrepareCommand(string sqlCmd, bool isStoredProc)
 		{
+			// CreateCommand already prepares the new command with sqlCmd.
 			_command = CreateCommand(sqlCmd, isStoredProc);
-			_command.PrepareNew(sqlCmd, isStoredProc);
 		}
 
 		/// <summary>

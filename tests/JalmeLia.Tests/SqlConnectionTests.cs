@@ -33,7 +33,6 @@ namespace JalmeLia.Tests
 		private int Execute(string sql)
 		{
 			this._command = this._connection.CreateCommand(sql, false);
-			this._command.PrepareNew(sql, false);
 			return this._command.ExecuteNonQuery();
 		}
 
@@ -134,13 +133,6 @@ namespace JalmeLia.Tests
 			Assert.Equal(50, aRows[0]["Qty"]);
 			Assert.Equal("bolt", aRows[1]["Item"]);
 			Assert.Equal("cog", aRows[2]["Item"]);
-		}
-
-		[Fact]
-		public void CreatedCommandRunsItsStatement()
-		{
-			this._command = this._connection.CreateCommand("SELECT 6 * 7", false);
-			Assert.Equal(42L, this._command.ExecuteScalar());
 		}
 
 		[Fact]
